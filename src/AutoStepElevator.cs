@@ -21,6 +21,7 @@ public class AutoStepElevator : MonoBehaviour
     private bool isReturning = false;
     private bool playerOnBoard = false;
     private Transform playerTransform;
+    private Transform rider;
     private Coroutine delayCoroutine;
 
     void Start()
@@ -79,7 +80,8 @@ public class AutoStepElevator : MonoBehaviour
             playerTransform = collision.gameObject.transform;
             // The whole root of the rider is parented so it moves with the platform; it is
             // unparented on exit.
-            collision.gameObject.transform.root.SetParent(transform);
+            rider = collision.gameObject.transform.root;
+            rider.SetParent(transform);
 
             // Zvedáme se, pouze pokud nejsme u stropu
             if (!isMovingUp && transform.position.y < maxHeight)
@@ -99,7 +101,8 @@ public class AutoStepElevator : MonoBehaviour
         if (collision.gameObject.layer == LayerMask.NameToLayer("SmallCharacter"))
         {
             playerOnBoard = false;
-            collision.gameObject.transform.root.SetParent(null);
+            // The rider's root is now under the elevator, so the one parented on entry is unparented.
+            if (rider != null) rider.SetParent(null);
 
             // A pending climb is cancelled if the player leaves before the delay ends.
             if (delayCoroutine != null && !isMovingUp)

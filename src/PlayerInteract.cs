@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// When the player is inside an Interactable trigger, E pauses the game and frees the cursor for
@@ -8,6 +9,7 @@ public class PlayerInteract : MonoBehaviour
 {
     private bool canInteract = false;
     public GameObject promptVisual; // Optional: the "Press E" icon above the box
+    public string puzzleSceneName = "PuzzleScene"; // The scene that PuzzleManager.ExitPuzzle closes
 
     void Start()
     {
@@ -32,6 +34,9 @@ public class PlayerInteract : MonoBehaviour
         Cursor.visible = true;
 
         if (promptVisual != null) promptVisual.SetActive(false);
+
+        // Open the puzzle on top of the game scene
+        SceneManager.LoadScene(puzzleSceneName, LoadSceneMode.Additive);
     }
 
     void OnTriggerEnter(Collider other)
