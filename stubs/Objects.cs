@@ -333,6 +333,11 @@ namespace UnityEngine
         // Keeps the world position and rotation.
         public void SetParent(Transform parent)
         {
+            if (parent != null && parent.IsChildOf(this))
+            {
+                Debug.LogError("A transform cannot be parented to itself or to its own child");
+                return;
+            }
             Vector3 worldPosition = position;
             Quaternion worldRotation = rotation;
             Attach(parent);
