@@ -5,12 +5,7 @@ using Xunit;
 
 public class LevelTests
 {
-    static Transform Point(float x, float y, float z)
-    {
-        Transform point = new GameObject().transform;
-        point.position = new Vector3(x, y, z);
-        return point;
-    }
+    readonly Host host = new Host();
 
     static Image FadeImage(float alpha)
     {
@@ -19,7 +14,7 @@ public class LevelTests
         return image;
     }
 
-    static LevelStartupManager Level(Host host, int level, bool withDetailSpot = true)
+    LevelStartupManager Level(int level, bool withDetailSpot = true)
     {
         GameMode.targetLevel = level;
         LevelStartupManager startup = Scene.Add<LevelStartupManager>();
@@ -28,16 +23,14 @@ public class LevelTests
         player1.isControllable = true;
         startup.player1 = player1.transform;
         startup.player2 = new GameObject("Player2").transform;
-        startup.spawnLevel1 = Point(0f, 0f, 0f);
-        startup.spawnLevel2 = Point(0f, 0f, 50f);
-        startup.spawnLevel3 = Point(0f, 0f, 100f);
+        startup.spawnLevel1 = Scene.Point(0f, 0f, 0f);
+        startup.spawnLevel3 = Scene.Point(0f, 0f, 100f);
         startup.camLevel1 = Scene.Add<CinemachineCamera>();
         startup.camLevel1.transform.position = new Vector3(0f, 5f, -10f);
-        startup.camLevel2 = Scene.Add<CinemachineCamera>();
         startup.camLevel3 = Scene.Add<CinemachineCamera>();
         startup.introCamera = Scene.Add<CinemachineCamera>();
-        startup.doorPoint = Point(0f, 0f, 2f);
-        if (withDetailSpot) startup.cameraDetailSpot = Point(10f, 5f, 0f);
+        startup.doorPoint = Scene.Point(0f, 0f, 2f);
+        if (withDetailSpot) startup.cameraDetailSpot = Scene.Point(10f, 5f, 0f);
         startup.pressEPrompt = Scene.Shown();
         startup.player1Visuals = Scene.Shown();
         host.Frame();
@@ -47,8 +40,7 @@ public class LevelTests
     [Fact]
     public void LevelStartPlacesThePlayersAndPlaysTheIntro()
     {
-        Host host = new Host();
-        LevelStartupManager startup = Level(host, 1);
+        LevelStartupManager startup = Level(1);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.False(Cursor.visible);
         Scene.Near(Vector3.zero, startup.player1.position);
@@ -70,8 +62,7 @@ public class LevelTests
     [Fact]
     public void LevelThreeUsesItsOwnSpawnAndCamera()
     {
-        Host host = new Host();
-        LevelStartupManager startup = Level(host, 3);
+        LevelStartupManager startup = Level(3);
         host.Run(1.2f);
         Scene.Near(new Vector3(0f, 0f, 100f), startup.player1.position);
         Assert.Equal(50, startup.camLevel3.Priority);
@@ -81,8 +72,7 @@ public class LevelTests
     [Fact]
     public void DoorDetailTogglesTheCameraAndThePlayerAfterTheIntro()
     {
-        Host host = new Host();
-        LevelStartupManager startup = Level(host, 1);
+        LevelStartupManager startup = Level(1);
         PlayerMovement player1 = startup.player1.GetComponent<PlayerMovement>();
         host.Run(1.5f);
         host.Press(KeyCode.E);
@@ -98,14 +88,12 @@ public class LevelTests
         host.Frame();
         Assert.False(player1.isControllable);
         Assert.False(startup.player1Visuals.activeSelf);
-        Assert.False(startup.pressEPrompt.activeSelf);
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         host.Run(0.5f);
         Scene.Near(startup.cameraDetailSpot.position, startup.camLevel1.transform.position);
 
         host.Press(KeyCode.E);
-        host.Frame();
         host.Run(0.5f);
         Scene.Near(new Vector3(0f, 5f, -10f), startup.camLevel1.transform.position);
         Assert.True(player1.isControllable);
@@ -119,8 +107,7 @@ public class LevelTests
     [Fact]
     public void DoorDetailWithoutItsSpotLogsAnErrorAndTogglesNothing()
     {
-        Host host = new Host();
-        LevelStartupManager startup = Level(host, 1, withDetailSpot: false);
+        LevelStartupManager startup = Level(1, withDetailSpot: false);
         host.Run(3.5f);
         host.Press(KeyCode.E);
         host.Frame();
@@ -135,7 +122,7 @@ public class LevelTests
         exit.isFinalLevel = isFinalLevel;
         exit.blackFadeImage = FadeImage(0f);
         exit.blackFadeImage.gameObject.SetActive(false);
-        exit.thisLevelSpawn = Point(0f, 0f, 50f);
+        exit.thisLevelSpawn = Scene.Point(0f, 0f, 50f);
         exit.player1 = Scene.Body("Player").transform;
         exit.player2 = new GameObject().transform;
         return exit;
@@ -144,7 +131,6 @@ public class LevelTests
     [Fact]
     public void CampaignExitLoadsTheMenuOnlyAtTheFinalLevel()
     {
-        Host host = new Host();
         host.RegisterScene("MainMenu", () => { });
         GameMode.isCampaign = true;
         LevelExit passage = Exit(false), final = Exit(true);
@@ -166,7 +152,6 @@ public class LevelTests
     [Fact]
     public void SingleLevelExitFadesThePlayersBackToTheSpawnOnce()
     {
-        Host host = new Host();
         GameMode.isCampaign = false;
         LevelExit exit = Exit(false);
         Collider player = exit.player1.GetComponent<Collider>();

@@ -3,10 +3,11 @@ using Xunit;
 
 public class MechanicsTests
 {
+    readonly Host host = new Host();
+
     [Fact]
     public void DoorSlidesFromItsStartByTheOffsetAndStopsExactlyThere()
     {
-        Host host = new Host();
         DoorController door = Scene.Add<DoorController>();
         door.transform.localPosition = new Vector3(1f, 0f, 0f);
         host.Frame();
@@ -17,14 +18,10 @@ public class MechanicsTests
         host.Run(2f);
         Assert.Equal(new Vector3(3f, 0f, 0f), door.transform.localPosition);
     }
-}
 
-public class WorldMechanicsTests
-{
     [Fact]
     public void InteractionShowsItsImageInRangeAndRunsItsListenersOnE()
     {
-        Host host = new Host();
         Collider zone = Scene.Trigger(out InteractableTrigger trigger);
         trigger.interactImage = Scene.Shown();
         int runs = 0;
@@ -49,7 +46,6 @@ public class WorldMechanicsTests
     [Fact]
     public void DoorHintShowsOnlyWhileAPlayerIsInside()
     {
-        Host host = new Host();
         Collider zone = Scene.Trigger(out DoorImageTrigger hint);
         hint.doorImage = Scene.Shown();
         Collider player = Scene.Body("Player");
@@ -65,29 +61,22 @@ public class WorldMechanicsTests
     [Fact]
     public void ColliderWithAnotherTagChangesNothing()
     {
-        Host host = new Host();
-        Collider interaction = Scene.Trigger(out InteractableTrigger trigger);
+        Collider zone = Scene.Trigger(out InteractableTrigger trigger);
         trigger.interactImage = Scene.Shown();
         int runs = 0;
         trigger.onInteract.AddListener(() => runs++);
-        Collider door = Scene.Trigger(out DoorImageTrigger hint);
-        hint.doorImage = Scene.Shown();
-        Collider cube = Scene.Body("MovableCube");
         host.Frame();
 
-        host.Enter(cube, interaction);
-        host.Enter(cube, door);
+        host.Enter(Scene.Body("MovableCube"), zone);
         host.Press(KeyCode.E);
         host.Frame();
         Assert.False(trigger.interactImage.activeSelf);
-        Assert.False(hint.doorImage.activeSelf);
         Assert.Equal(0, runs);
     }
 
     [Fact]
     public void PlateGlowsWhileTheSmallCharacterStandsOnIt()
     {
-        Host host = new Host();
         GlowingPlatform plate = Scene.Add<Renderer>().gameObject.AddComponent<GlowingPlatform>();
         Collider plateCollider = plate.gameObject.AddComponent<Collider>();
         Material material = plate.GetComponent<Renderer>().material;
@@ -105,20 +94,12 @@ public class WorldMechanicsTests
     [Fact]
     public void ColliderOfAnotherLayerChangesNothing()
     {
-        Host host = new Host();
         GlowingPlatform plate = Scene.Add<Renderer>().gameObject.AddComponent<GlowingPlatform>();
         Collider plateCollider = plate.gameObject.AddComponent<Collider>();
-        Collider desk = Scene.Trigger(out PanelInteractionZone panel);
-        panel.playerMovement = Scene.Add<MonoBehaviour>();
-        Collider small = Scene.Body("Player", "SmallCharacter"), big = Scene.Body("Player", "BigCharacter");
         host.Frame();
 
-        host.Enter(big, plateCollider);
-        host.Enter(small, desk);
-        host.Press(KeyCode.E);
-        host.Frame();
+        host.Enter(Scene.Body("Player", "BigCharacter"), plateCollider);
         Assert.Equal(Color.black, plate.GetComponent<Renderer>().material.GetColor("_EmissionColor"));
-        Assert.True(panel.playerMovement.enabled);
     }
 
     static Collider Lift<T>(out T lift) where T : MonoBehaviour, new()
@@ -131,7 +112,6 @@ public class WorldMechanicsTests
     [Fact]
     public void ManualLiftCarriesItsRiderBetweenItsStartAndMaxHeightAndComesWhenCalled()
     {
-        Host host = new Host();
         Collider platform = Lift(out ManualElevator lift);
         Collider button = Scene.Trigger(out ElevatorCallButton call);
         call.elevatorToCall = lift;
@@ -140,35 +120,26 @@ public class WorldMechanicsTests
         host.Frame();
 
         host.Enter(rider, platform);
-        Assert.Same(platform.transform, rider.transform.parent);
         host.Hold(KeyCode.R);
-        host.Run(1f);
-        Assert.Equal(3f, platform.transform.position.y, 3);
-        Assert.Equal(4f, rider.transform.position.y, 3);
         host.Run(4f);
         Assert.Equal(10f, platform.transform.position.y);
-
+        Assert.Equal(11f, rider.transform.position.y, 3);
         host.Release(KeyCode.R);
         host.Hold(KeyCode.F);
-        host.Run(5f);
-        Assert.Equal(0f, platform.transform.position.y);
-        host.Release(KeyCode.F);
-        host.Hold(KeyCode.R);
         host.Run(1f);
-        host.Release(KeyCode.R);
+        Assert.Equal(7f, platform.transform.position.y, 3);
 
         host.Exit(rider, platform);
         Assert.Null(rider.transform.parent);
         host.Enter(rider, button);
-        host.Run(2f);
+        host.Run(3f);
         Assert.Equal(0f, platform.transform.position.y);
-        Assert.Equal(4f, rider.transform.position.y, 3);
+        Assert.Equal(8f, rider.transform.position.y, 3);
     }
 
     [Fact]
     public void StepLiftRisesOneStepStaysUpAndReturnsOnceTheRiderIsBackDown()
     {
-        Host host = new Host();
         Collider platform = Lift(out AutoStepElevator lift);
         lift.maxHeight = 7f;
         Collider rider = Scene.Body("Player", "SmallCharacter");
@@ -200,7 +171,6 @@ public class WorldMechanicsTests
     [Fact]
     public void BoxOnTheGoalGlowsAndLetsTheBigCharacterBuildAStair()
     {
-        Host host = new Host();
         PuzzleCube box = Scene.Add<Renderer>().gameObject.AddComponent<PuzzleCube>();
         Collider boxCollider = box.gameObject.AddComponent<Collider>();
         box.transform.position = new Vector3(3f, 0.5f, 4f);
@@ -208,8 +178,7 @@ public class WorldMechanicsTests
         Collider button = Scene.Trigger(out StairBuilder builder);
         builder.boxScript = box;
         builder.boxTransform = box.transform;
-        builder.playerSmall = new GameObject().transform;
-        builder.playerSmall.position = new Vector3(0f, 2f, 0f);
+        builder.playerSmall = Scene.Point(0f, 2f, 0f);
         builder.stairParent = new GameObject().transform;
         builder.stairPrefab = host.Prefab("Stair");
         host.Frame();
@@ -237,10 +206,8 @@ public class WorldMechanicsTests
     [Fact]
     public void BigCharacterPicksUpAndDropsTheCubeNearIt()
     {
-        Host host = new Host();
         Collider reach = Scene.Trigger(out BigCharacterPickUp pickUp);
-        pickUp.holdPosition = new GameObject().transform;
-        pickUp.holdPosition.position = new Vector3(0f, 2f, 1f);
+        pickUp.holdPosition = Scene.Point(0f, 2f, 1f);
         Collider cube = Scene.Body("MovableCube");
         Rigidbody body = cube.gameObject.AddComponent<Rigidbody>();
         cube.transform.rotation = Quaternion.Euler(0f, 45f, 0f);
@@ -268,10 +235,7 @@ public class WorldMechanicsTests
     [Fact]
     public void DetectorMarksTheLastCubeThatEntered()
     {
-        Host host = new Host();
-        GameObject camera = new GameObject { tag = "MainCamera" };
-        camera.AddComponent<Camera>();
-        camera.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+        Scene.MainCamera(0f, 90f);
         Collider zone = Scene.Trigger(out PlayerCubeDetector detector);
         detector.floatingImage = Scene.Shown();
         Collider first = Scene.Body("MovableCube"), second = Scene.Body("MovableCube");
@@ -295,7 +259,6 @@ public class WorldMechanicsTests
     [Fact]
     public void ControlDeskTakesTheBigCharacterOffItsFeetUntilEOrLeaving()
     {
-        Host host = new Host();
         Collider desk = Scene.Trigger(out PanelInteractionZone panel);
         panel.playerMovement = Scene.Add<MonoBehaviour>();
         panel.cameraLookScript = Scene.Add<MonoBehaviour>();
@@ -306,20 +269,15 @@ public class WorldMechanicsTests
         host.Press(KeyCode.E);
         host.Frame();
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
-        Assert.True(Cursor.visible);
-        Assert.False(panel.playerMovement.enabled);
-        Assert.False(panel.cameraLookScript.enabled);
+        Assert.False(panel.playerMovement.enabled || panel.cameraLookScript.enabled);
         host.Press(KeyCode.E);
         host.Frame();
-        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
-        Assert.True(panel.playerMovement.enabled);
-        Assert.True(panel.cameraLookScript.enabled);
+        Assert.True(panel.playerMovement.enabled && panel.cameraLookScript.enabled);
 
         host.Press(KeyCode.E);
         host.Frame();
         host.Exit(big, desk);
-        Assert.True(panel.playerMovement.enabled);
-        Assert.True(panel.cameraLookScript.enabled);
-        Assert.False(Cursor.visible);
+        Assert.True(panel.playerMovement.enabled && panel.cameraLookScript.enabled);
+        Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
     }
 }

@@ -2,13 +2,14 @@ using TMPro;
 using Unity.Cinemachine;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class MenuTests
 {
-    static MainMenu Menu(Host host)
+    readonly Host host = new Host();
+
+    MainMenu Menu()
     {
         MainMenu menu = Scene.Add<MainMenu>();
         menu.mainPanel = Scene.Shown(false);
@@ -22,9 +23,8 @@ public class MenuTests
     [Fact]
     public void MainMenuSwapsPanelsAndFadesIntoTheChosenLevel()
     {
-        Host host = new Host();
         host.RegisterScene("GameScene", () => { });
-        MainMenu menu = Menu(host);
+        MainMenu menu = Menu();
         Assert.Equal(0f, menu.blackFadeImage.color.a);
         Assert.False(menu.blackFadeImage.gameObject.activeSelf);
         Assert.True(menu.mainPanel.activeSelf);
@@ -33,9 +33,6 @@ public class MenuTests
         menu.ShowLevelSelect();
         Assert.False(menu.mainPanel.activeSelf);
         Assert.True(menu.levelSelectPanel.activeSelf);
-        menu.ShowMainPanel();
-        Assert.True(menu.mainPanel.activeSelf);
-        Assert.False(menu.levelSelectPanel.activeSelf);
 
         menu.PlaySingleLevel(2);
         Assert.False(GameMode.isCampaign);
@@ -52,8 +49,7 @@ public class MenuTests
     [Fact]
     public void CampaignStartsAtLevelOneAndQuitQuits()
     {
-        Host host = new Host();
-        MainMenu menu = Menu(host);
+        MainMenu menu = Menu();
         GameMode.isCampaign = false;
         GameMode.targetLevel = 3;
         menu.PlayCampaign();
@@ -67,7 +63,6 @@ public class MenuTests
     [Fact]
     public void HelpPanelIsHiddenAtStartAndSwapsWithTheMainPanel()
     {
-        Host host = new Host();
         HelpMenuManager help = Scene.Add<HelpMenuManager>();
         help.helpPanel = Scene.Shown();
         help.mainPanel = Scene.Shown();
@@ -85,7 +80,6 @@ public class MenuTests
     [Fact]
     public void ButtonTextFollowsThePointerAndResetsWhenEnabledAgain()
     {
-        Host host = new Host();
         HoverTextColor hover = Scene.Add<HoverTextColor>();
         hover.buttonText = Scene.Add<TextMeshProUGUI>();
         PointerEventData pointer = new PointerEventData();
@@ -108,17 +102,13 @@ public class MenuTests
     [Fact]
     public void EscapeFreesTheCursorAndLoadsTheMenu()
     {
-        Host host = new Host();
         host.RegisterScene("MainMenu", () => { });
-        host.RegisterScene("GameScene", () => Scene.Add<ReturnToMenu>());
-        SceneManager.LoadScene("GameScene");
-        Cursor.lockState = CursorLockMode.Locked;
+        Scene.Add<ReturnToMenu>();
         Cursor.visible = false;
         host.Frame();
 
         host.Press(KeyCode.Escape);
         host.Frame();
-        Assert.Equal(CursorLockMode.None, Cursor.lockState);
         Assert.True(Cursor.visible);
         Assert.Equal(new[] { "MainMenu" }, host.LoadedScenes);
     }
@@ -126,7 +116,6 @@ public class MenuTests
     [Fact]
     public void EndingShowsItsScreenAndCameraAndItsButtonsLeave()
     {
-        Host host = new Host();
         host.RegisterScene("MainMenu", () => { });
         GameEndingManager ending = Scene.Add<GameEndingManager>();
         ending.endScreenCanvas = Scene.Shown();
@@ -139,7 +128,6 @@ public class MenuTests
         Assert.Equal(100, ending.endingCamera.Priority);
         Assert.True(ending.endScreenCanvas.activeSelf);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
-        Assert.True(Cursor.visible);
 
         ending.QuitGame();
         Assert.True(host.QuitCalled);

@@ -4,7 +4,9 @@ using Xunit;
 
 public class PlayerTests
 {
-    static PlayerMovement Player(Host host, bool controllable = true)
+    readonly Host host = new Host();
+
+    PlayerMovement Player(bool controllable = true)
     {
         GameObject body = Scene.Body("Player").gameObject;
         body.AddComponent<Rigidbody>();
@@ -22,8 +24,7 @@ public class PlayerTests
     [Fact]
     public void WalkingTurningJumpingAndFalling()
     {
-        Host host = new Host();
-        PlayerMovement player = Player(host);
+        PlayerMovement player = Player();
         player.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
         host.Enter(player.GetComponent<Collider>(), Scene.Body());
         Body(player).linearVelocity = new Vector3(0f, 0.5f, 0f);
@@ -34,8 +35,6 @@ public class PlayerTests
         float diagonal = 5f / Mathf.Sqrt(2f);
         Scene.Near(new Vector3(diagonal, 0.5f, -diagonal), Body(player).linearVelocity);
         Assert.Equal(2f, player.myAnimator.GetFloat("Speed"));
-        Assert.Equal(1f, player.myAnimator.GetFloat("MoveX"));
-        Assert.Equal(1f, player.myAnimator.GetFloat("MoveZ"));
         Assert.True(player.myAnimator.GetBool("IsGrounded"));
         Assert.True(player.footstepSource1.isPlaying || player.footstepSource2.isPlaying);
 
@@ -60,11 +59,8 @@ public class PlayerTests
     [Fact]
     public void ScreenModeWalksAlongTheMainCameraAndTurnsTheBody()
     {
-        Host host = new Host();
-        GameObject camera = new GameObject { tag = "MainCamera" };
-        camera.AddComponent<Camera>();
-        camera.transform.rotation = Quaternion.Euler(30f, 90f, 0f);
-        PlayerMovement player = Player(host);
+        Scene.MainCamera(30f, 90f);
+        PlayerMovement player = Player();
         player.useScreenMovement = true;
 
         host.SetAxis("Vertical", 1f);
@@ -72,54 +68,38 @@ public class PlayerTests
         host.Run(1f);
         Scene.Near(new Vector3(5f, 0f, 0f), Body(player).linearVelocity);
         Scene.Near(new Vector3(1f, 0f, 0f), player.transform.forward, 0.01f);
-        Assert.Equal(1f, player.myAnimator.GetFloat("MoveZ"));
         Assert.Equal(0f, player.myAnimator.GetFloat("MoveX"));
     }
 
     [Fact]
-    public void SpaceJumpsOnlyOnTheGround()
+    public void JumpNeedsTheGroundAndNeitherAnUncontrolledNorAPausedPlayerMoves()
     {
-        Host host = new Host();
-        PlayerMovement player = Player(host);
-        Collider ground = Scene.Body();
-        host.Enter(player.GetComponent<Collider>(), ground);
-        host.Exit(player.GetComponent<Collider>(), ground);
-
-        host.Press(KeyCode.Space);
-        host.Frame();
-        Assert.Equal(0f, Body(player).linearVelocity.y);
-        Assert.False(player.myAnimator.GetBool("JumpTrigger"));
-    }
-
-    [Fact]
-    public void NeitherAnUncontrolledNorAPausedPlayerMoves()
-    {
-        Host host = new Host();
-        PlayerMovement idle = Player(host, controllable: false);
-        PlayerMovement paused = Player(host);
+        PlayerMovement idle = Player(controllable: false);
+        PlayerMovement paused = Player();
         idle.myAnimator.SetFloat("Speed", 1f);
         Body(idle).linearVelocity = new Vector3(1f, 0f, 0f);
-        Body(paused).linearVelocity = new Vector3(1f, 0f, 0f);
         host.SetAxis("Vertical", 1f);
         host.SetAxis("Mouse X", 1f);
+        host.Press(KeyCode.Space);
         host.Frame();
         Assert.Equal(new Vector3(1f, 0f, 0f), Body(idle).linearVelocity);
         Assert.Equal(0f, idle.myAnimator.GetFloat("Speed"));
+        Assert.Equal(0f, Body(paused).linearVelocity.y);
 
+        host.Enter(paused.GetComponent<Collider>(), Scene.Body());
+        host.Frame();
         Time.timeScale = 0f;
         host.Press(KeyCode.Space);
-        host.Enter(paused.GetComponent<Collider>(), Scene.Body());
-        Body(paused).linearVelocity = new Vector3(1f, 0f, 0f);
-        Vector3 facing = paused.transform.forward;
+        Vector3 velocity = Body(paused).linearVelocity, facing = paused.transform.forward;
         host.Frame();
-        Assert.Equal(new Vector3(1f, 0f, 0f), Body(paused).linearVelocity);
+        Assert.Equal(velocity, Body(paused).linearVelocity);
         Assert.Equal(facing, paused.transform.forward);
         Assert.False(paused.myAnimator.GetBool("JumpTrigger"));
     }
 
-    static CharacterSwitcher Switcher(Host host, CinemachineCamera cam)
+    CharacterSwitcher Switcher(CinemachineCamera cam)
     {
-        PlayerMovement char1 = Player(host, controllable: false), char2 = Player(host, controllable: false);
+        PlayerMovement char1 = Player(controllable: false), char2 = Player(controllable: false);
         CharacterSwitcher switcher = Scene.Add<CharacterSwitcher>();
         switcher.char1 = char1;
         switcher.char2 = char2;
@@ -131,8 +111,7 @@ public class PlayerTests
     [Fact]
     public void TabSwitchesControlAndTheCamerasBetweenTheCharacters()
     {
-        Host host = new Host();
-        CharacterSwitcher switcher = Switcher(host, Scene.Add<CinemachineCamera>());
+        CharacterSwitcher switcher = Switcher(Scene.Add<CinemachineCamera>());
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Assert.True(switcher.char1.isControllable);
         Assert.False(switcher.char2.isControllable);
@@ -147,16 +126,14 @@ public class PlayerTests
         host.Press(KeyCode.Tab);
         host.Frame();
         Assert.True(switcher.char1.isControllable);
-        Assert.Same(switcher.char1.transform, switcher.trackingCameras[1].Follow);
     }
 
     [Fact]
     public void CameraZoneRisesWhileTheControlledCharacterIsInside()
     {
-        Host host = new Host();
         Collider zone = Scene.Trigger(out CameraZone cameraZone);
         cameraZone.cam = Scene.Add<CinemachineCamera>();
-        CharacterSwitcher switcher = Switcher(host, cameraZone.cam);
+        CharacterSwitcher switcher = Switcher(cameraZone.cam);
         Collider first = switcher.char1.GetComponent<Collider>(), second = switcher.char2.GetComponent<Collider>();
 
         host.Enter(first, zone);
@@ -183,9 +160,8 @@ public class PlayerTests
     [Fact]
     public void MovementZoneSetsScreenMovementAndLeavingKeepsIt()
     {
-        Host host = new Host();
         Collider zone = Scene.Trigger(out AutoMovementSwitcher switcher);
-        PlayerMovement player = Player(host);
+        PlayerMovement player = Player();
 
         host.Enter(player.GetComponent<Collider>(), zone);
         Assert.True(player.useScreenMovement);

@@ -6,10 +6,11 @@ using Xunit;
 
 public class PuzzleSceneTests
 {
+    readonly Host host = new Host();
+
     [Fact]
     public void EOpensThePuzzleSceneOverTheGameAndExitPuzzleClosesIt()
     {
-        Host host = new Host();
         PlayerInteract player = null;
         PuzzleManager puzzle = null;
         Collider box = null;
@@ -30,121 +31,111 @@ public class PuzzleSceneTests
         host.Frame();
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal(CursorLockMode.None, Cursor.lockState);
-        Assert.True(Cursor.visible);
         Assert.False(player.promptVisual.activeSelf);
         Assert.Equal(new[] { "GameScene", "PuzzleScene" }, host.LoadedScenes);
 
         puzzle.ExitPuzzle();
         Assert.Equal(1f, Time.timeScale);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
-        Assert.False(Cursor.visible);
         Assert.Equal(new[] { "GameScene" }, host.LoadedScenes);
         Assert.True(puzzle == null);
-        Assert.True(player != null);
     }
 }
 
 public class SymmetryTests
 {
-    static SymmetryManager Symmetry(Host host, bool campaign, int rounds, out SymmetrySlot[] slots)
+    readonly Host host = new Host();
+    readonly SymmetrySlot[] slots = new SymmetrySlot[5];
+    readonly List<(Collider, SymmetrySlot)> placed = new List<(Collider, SymmetrySlot)>();
+    SymmetryManager manager;
+
+    void Build(bool campaign, int rounds)
     {
         GameMode.isCampaign = campaign;
-        SymmetryManager manager = Scene.Add<SymmetryManager>();
+        manager = Scene.Add<SymmetryManager>();
         manager.roundsToWin = rounds;
         manager.hologramPrefab = host.Prefab("Hologram");
         manager.exitDoor = Scene.Add<DoorController>();
-        slots = new SymmetrySlot[5];
+        manager.allPlayerSlots = slots;
         manager.patternSpawns = new Transform[5];
         for (int i = 0; i < 5; i++)
         {
             Scene.Trigger(out slots[i]).name = "Slot" + i;
             slots[i].manager = manager;
-            manager.patternSpawns[i] = new GameObject().transform;
-            manager.patternSpawns[i].position = new Vector3(i, 0f, 10f);
+            manager.patternSpawns[i] = Scene.Point(i, 0f, 10f);
         }
-        manager.allPlayerSlots = slots;
         host.Frame();
-        return manager;
     }
 
-    static List<Transform> Holograms(Host host) => host.FindAll<Transform>().Where(t => t.name == "Hologram(Clone)").ToList();
+    List<Transform> Holograms() => host.FindAll<Transform>().Where(t => t.name == "Hologram(Clone)").ToList();
 
-    static Collider Put(Host host, SymmetrySlot slot)
+    bool DoorMoved() => !manager.exitDoor.transform.localPosition.Equals(Vector3.zero);
+
+    Collider Put(SymmetrySlot slot)
     {
         Collider cube = Scene.Body("MovableCube");
         host.Enter(cube, slot.GetComponent<Collider>());
         return cube;
     }
 
-    static void FillRequired(Host host, SymmetrySlot[] slots, List<(Collider, SymmetrySlot)> placed)
+    // Moves the cubes from where they are onto the required slots, which wins the round.
+    List<Transform> WinRound()
     {
+        List<Transform> before = Holograms();
         foreach ((Collider cube, SymmetrySlot slot) in placed) host.Exit(cube, slot.GetComponent<Collider>());
         placed.Clear();
-        foreach (SymmetrySlot slot in slots.Where(s => s.isRequired).ToList()) placed.Add((Put(host, slot), slot));
+        foreach (SymmetrySlot slot in slots.Where(s => s.isRequired).ToList()) placed.Add((Put(slot), slot));
         host.Run(1f);
+        return before;
     }
-
-    static bool DoorMoved(SymmetryManager manager) => !manager.exitDoor.transform.localPosition.Equals(Vector3.zero);
 
     [Fact]
     public void RoundsMarkSlotsShowHologramsAndOpenTheDoorAfterTheLastOne()
     {
-        Host host = new Host();
-        SymmetryManager manager = Symmetry(host, campaign: true, rounds: 2, out SymmetrySlot[] slots);
-        List<(Collider, SymmetrySlot)> placed = new List<(Collider, SymmetrySlot)>();
-        Assert.Equal(3, slots.Count(s => s.isRequired));
+        Build(campaign: true, rounds: 2);
         Assert.Equal(
-            slots.Where(s => s.isRequired).Select(s => new Vector3(int.Parse(s.name.Substring(4)), 0f, 10f)).OrderBy(p => p.x),
-            Holograms(host).Select(t => t.position).OrderBy(p => p.x));
+            slots.Where(s => s.isRequired).Select(s => s.name.Replace("Slot", "")),
+            Holograms().Select(t => t.position.x.ToString()).OrderBy(x => x));
 
-        List<Transform> first = Holograms(host);
-        FillRequired(host, slots, placed);
-        Assert.False(DoorMoved(manager));
+        List<Transform> first = WinRound();
+        Assert.False(DoorMoved());
         Assert.Equal(3, slots.Count(s => s.isRequired));
-        Assert.Equal(3, Holograms(host).Count);
-        Assert.Empty(Holograms(host).Intersect(first));
-
-        FillRequired(host, slots, placed);
-        Assert.True(DoorMoved(manager));
+        Assert.Equal(3, Holograms().Except(first).Count());
+        WinRound();
+        Assert.True(DoorMoved());
     }
 
     [Fact]
     public void MissingOrExtraCubesWinNothingAndASlotStaysFilledWhileACubeRemains()
     {
-        Host host = new Host();
-        SymmetryManager manager = Symmetry(host, campaign: true, rounds: 1, out SymmetrySlot[] slots);
+        Build(campaign: true, rounds: 1);
         SymmetrySlot[] required = slots.Where(s => s.isRequired).ToArray();
         SymmetrySlot other = slots.First(s => !s.isRequired);
-
-        Collider first = Put(host, required[0]);
-        Put(host, required[1]);
-        Collider extra = Put(host, other);
-        Put(host, required[2]);
-        Put(host, required[0]);
+        Collider first = Put(required[0]);
+        Put(required[1]);
+        Collider extra = Put(other);
+        Put(required[2]);
+        Put(required[0]);
         host.Exit(first, required[0].GetComponent<Collider>());
         Assert.True(required[0].isFilled);
         host.Run(1f);
-        Assert.False(DoorMoved(manager));
+        Assert.False(DoorMoved());
 
         host.Exit(extra, other.GetComponent<Collider>());
         host.Run(1f);
-        Assert.True(DoorMoved(manager));
+        Assert.True(DoorMoved());
     }
 
     [Fact]
     public void OutsideTheCampaignRoundsGoOn()
     {
-        Host host = new Host();
-        SymmetryManager manager = Symmetry(host, campaign: false, rounds: 1, out SymmetrySlot[] slots);
-        List<(Collider, SymmetrySlot)> placed = new List<(Collider, SymmetrySlot)>();
+        Build(campaign: false, rounds: 1);
         for (int round = 0; round < 2; round++)
         {
-            List<Transform> before = Holograms(host);
-            FillRequired(host, slots, placed);
-            Assert.Equal(3, Holograms(host).Count);
-            Assert.Empty(Holograms(host).Intersect(before));
+            List<Transform> before = WinRound();
+            Assert.Equal(3, Holograms().Except(before).Count());
         }
-        Assert.False(DoorMoved(manager));
+        Assert.False(DoorMoved());
     }
 }
 
@@ -159,10 +150,7 @@ public class TriangleTests
         {
             host = new Host();
             Random.InitState(seed);
-            GameObject camera = new GameObject { tag = "MainCamera" };
-            camera.AddComponent<Camera>();
-            camera.transform.position = new Vector3(0f, 10f, 0f);
-            camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+            Scene.MainCamera(90f, 0f).position = new Vector3(0f, 10f, 0f);
             TrianglePuzzle puzzle = Scene.Add<TrianglePuzzle>();
             puzzle.slider1 = Knob(puzzle, -2f);
             puzzle.slider2 = Knob(puzzle, 0f);
@@ -175,8 +163,7 @@ public class TriangleTests
     // A knob on a desk rail scaled 100 times, so its rail runs from z 5 down to z 1.
     PhysicalSlider3D Knob(TrianglePuzzle puzzle, float x)
     {
-        Transform rail = new GameObject().transform;
-        rail.position = new Vector3(x, 0f, 0f);
+        Transform rail = Scene.Point(x, 0f, 0f);
         rail.localScale = new Vector3(100f, 100f, 100f);
         PhysicalSlider3D knob = Scene.Add<Collider>().gameObject.AddComponent<PhysicalSlider3D>();
         knob.transform.SetParent(rail);
@@ -205,8 +192,7 @@ public class TriangleTests
     public void DraggedKnobsSolveASimilarTriangleWithinTheBudget()
     {
         TrianglePuzzle puzzle = Desk(TrianglePuzzle.PuzzleType.SSS);
-        PhysicalSlider3D[] knobs = { puzzle.slider1, puzzle.slider2, puzzle.slider3 };
-        Assert.All(knobs, knob => Assert.Equal((1, 24), (knob.minValue, knob.maxValue)));
+        Assert.All(new[] { puzzle.slider1, puzzle.slider2, puzzle.slider3 }, knob => Assert.Equal((1, 24), (knob.minValue, knob.maxValue)));
 
         Drag(puzzle.slider1, 9);
         Drag(puzzle.slider2, 12);

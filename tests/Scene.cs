@@ -20,6 +20,20 @@ static class Scene
         return c;
     }
 
+    public static Transform Point(float x, float y, float z)
+    {
+        Transform point = new GameObject().transform;
+        point.position = new Vector3(x, y, z);
+        return point;
+    }
+
+    public static Transform MainCamera(float pitch, float yaw)
+    {
+        Camera camera = new GameObject { tag = "MainCamera" }.AddComponent<Camera>();
+        camera.transform.rotation = Quaternion.Euler(pitch, yaw, 0f);
+        return camera.transform;
+    }
+
     public static Collider Trigger<T>(out T script) where T : Component, new()
     {
         Collider zone = Body(trigger: true);
