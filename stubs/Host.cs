@@ -53,30 +53,21 @@ namespace UnityEngine
         public void Release(KeyCode key) => Input.held.Remove(key);
         public void SetAxis(string axisName, float value) => Input.axes[axisName] = value;
 
-        public void Enter(Collider a, Collider b)
-        {
-            if (a.isTrigger || b.isTrigger)
-            {
-                Send(a.gameObject, "OnTriggerEnter", b);
-                Send(b.gameObject, "OnTriggerEnter", a);
-                return;
-            }
-            touching.Add((a, b));
-            Send(a.gameObject, "OnCollisionEnter", new Collision(b));
-            Send(b.gameObject, "OnCollisionEnter", new Collision(a));
-        }
+        public void Enter(Collider a, Collider b) => Contact(a, b, "Enter");
+        public void Exit(Collider a, Collider b) => Contact(a, b, "Exit");
 
-        public void Exit(Collider a, Collider b)
+        // A trigger on either side makes it a trigger contact, else a collision.
+        void Contact(Collider a, Collider b, string phase)
         {
             if (a.isTrigger || b.isTrigger)
             {
-                Send(a.gameObject, "OnTriggerExit", b);
-                Send(b.gameObject, "OnTriggerExit", a);
+                Send(a.gameObject, "OnTrigger" + phase, b);
+                Send(b.gameObject, "OnTrigger" + phase, a);
                 return;
             }
-            touching.Remove((a, b));
-            Send(a.gameObject, "OnCollisionExit", new Collision(b));
-            Send(b.gameObject, "OnCollisionExit", new Collision(a));
+            if (phase == "Enter") touching.Add((a, b));
+            else touching.Remove((a, b));
+            Collide(a, b, "OnCollision" + phase);
         }
 
         public void MouseDown(Collider collider, Vector3 mousePosition)
@@ -107,11 +98,7 @@ namespace UnityEngine
             {
                 Call("FixedUpdate");
                 touching.RemoveAll(pair => pair.Item1 == null || pair.Item2 == null);
-                foreach ((Collider a, Collider b) in touching.ToList())
-                {
-                    Send(a.gameObject, "OnCollisionStay", new Collision(b));
-                    Send(b.gameObject, "OnCollisionStay", new Collision(a));
-                }
+                foreach ((Collider a, Collider b) in touching.ToList()) Collide(a, b, "OnCollisionStay");
             }
             Call("Update");
             MonoBehaviour.RunCoroutines();
@@ -132,6 +119,12 @@ namespace UnityEngine
             {
                 if (b.started && b.isActiveAndEnabled) b.Send(message);
             }
+        }
+
+        static void Collide(Collider a, Collider b, string message)
+        {
+            Send(a.gameObject, message, new Collision(b));
+            Send(b.gameObject, message, new Collision(a));
         }
 
         static void Send(GameObject target, string message, object arg)
