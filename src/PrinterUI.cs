@@ -91,9 +91,9 @@ public class PrinterUI : MonoBehaviour
     public void MoveCommaRight()
     {
         // Posun doprava až za číslo (maximální rozsah nul)
-        if (commaIndex < coreDigits.Length + 5)
+        if (commaIndex < coreDigits.Length + 7)
         {
-            // Goes no higher than five zeros added after the digits.
+            // Goes no higher than seven zeros added after the digits, enough for 100000 cm² in mm².
             commaIndex++;
             UpdateDisplay();
         }

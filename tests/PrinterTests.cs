@@ -111,8 +111,9 @@ public class PrinterTests
         Assert.Equal("0<color=red><b>,</b></color>025", ui.numberDisplay.text);
         for (int i = 0; i < 9; i++) ui.MoveCommaLeft();
         Assert.Equal(0.0000025m, Shown());
+        ui.LoadNewNumber(10f);
         for (int i = 0; i < 20; i++) ui.MoveCommaRight();
-        Assert.Equal(2500000m, Shown());
+        Assert.Equal(10000000m, Shown());
 
         manager.currentInputMultiplier = 1f;
         ui.OnPrintButtonClicked();
