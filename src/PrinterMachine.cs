@@ -8,7 +8,6 @@ public class PrinterMachine : MonoBehaviour
     public GameObject cubePrefab;
     public Transform spawnPoint;
 
-    // --- PŘIDANÉ PROPOJENÍ S LEVEL 1 LOGIKOU ---
     public PrinterPuzzleManager puzzleManager; 
 
     public void PrintCube(float inputCm2)

@@ -176,7 +176,6 @@ public class PrinterPuzzleManager : MonoBehaviour
                         wallDisplay.text = "VYŘEŠENO!";
                         if (exitDoor != null) exitDoor.OpenDoor();
 
-                        // --- PŘIDANÉ VOLÁNÍ OBRAZOVKY KONCE HRY ---
                        	if (endingManager != null)
 			{
 	    		    endingManager.TriggerEnding();

@@ -22,11 +22,11 @@ public class PrinterUI : MonoBehaviour
     public PrinterPuzzleManager puzzleManager; // <-- Sem propojíš skript, co dělá interpretaci jednotek
 
     // Interní proměnné pro bezpečný přesun tím nalevo i napravo
-    private string coreDigits; // Jen čisté číslice (smyčka 1)
+    private string coreDigits; // Jen čisté číslice
     /// <summary>
     /// Number of digits to the left of the comma; zero or negative means leading zeros after "0,".
     /// </summary>
-    private int commaIndex;    // Pozice, na které bliká červená čárka (smyčka 2)
+    private int commaIndex;    // Pozice, na které bliká červená čárka
 
     public void LoadNewNumber(float startingValue)
     {
