@@ -28,8 +28,7 @@ public class StairBuilder : MonoBehaviour
                 {
                     // Played at the camera so the click is heard at full volume wherever the
                     // button is.
-                    Vector3 soundPos = Camera.main.transform.position; 
-                    AudioSource.PlayClipAtPoint(buttonSound, soundPos);
+                    AudioSource.PlayClipAtPoint(buttonSound, Camera.main.transform.position);
                 }
             }
         }
